@@ -104,6 +104,7 @@ namespace SpreadsheetLightWrap
             Delete();
 
             workbook = new SLDocument();
+            workbook.DocumentProperties.Creator = metaUserName;
         }
 
         /// <summary>
