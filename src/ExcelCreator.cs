@@ -70,6 +70,7 @@ namespace SpreadsheetLightWrap
                 dt.Rows.Add(dr);
             }
 
+            table.Dispose();
             return dt;
         }
 
