@@ -31,29 +31,29 @@ namespace SpreadsheetLightWrap
         /// <returns></returns>
         public static DataTable ReadExcel(string filename)
         {
-            SLDocument table = new SLDocument(filename);
+            SLDocument workbook = new SLDocument(filename);
             int col = 0; int row = 0;
 
             // Scans header row 1 rightward until the first empty cell; the column count stops at
             // the first blank header, so later columns are not read.
-            while (table.GetCellValueAsString(1, ++col) != "")
+            while (workbook.GetCellValueAsString(1, ++col) != "")
                 ;
             col--;  // decrement by one to ignore last increment
 
             // Row count is taken from column 1 only, so a data row whose first cell is empty ends
             // the table there.
-            while (table.GetCellValueAsString(++row, 1) != "")
+            while (workbook.GetCellValueAsString(++row, 1) != "")
                 ;
             row--;  // decrement by one to ignore last increment
 
             // create data table
             DataTable dt = new DataTable();
-            dt.TableName = table.GetCurrentWorksheetName();
+            dt.TableName = workbook.GetCurrentWorksheetName();
 
             // create columns
             for (int i = 1; i <= col; i++)
             {
-                DataColumn dc = new DataColumn(table.GetCellValueAsString(1, i));
+                DataColumn dc = new DataColumn(workbook.GetCellValueAsString(1, i));
                 dt.Columns.Add(dc);
             }
 
@@ -64,13 +64,13 @@ namespace SpreadsheetLightWrap
 
                 for (int j = 1; j <= col; j++)
                 {
-                    dr[j - 1] = table.GetCellValueAsString(i, j);
+                    dr[j - 1] = workbook.GetCellValueAsString(i, j);
                 }
 
                 dt.Rows.Add(dr);
             }
 
-            table.Dispose();
+            workbook.Dispose();
             return dt;
         }
 
