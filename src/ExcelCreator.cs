@@ -141,7 +141,7 @@ namespace SpreadsheetLightWrap
             {
                 // A comment is only added when the caption differs from the column name, which is
                 // the value written to the header cell.
-                if (String.Format("{0}", dc.Caption) != dc.ColumnName)
+                if (dc.Caption != dc.ColumnName)
                 {
                     SLComment comment = workbook.CreateComment();
                     comment.SetText(dc.Caption);
