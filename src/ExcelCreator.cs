@@ -115,8 +115,8 @@ namespace SpreadsheetLightWrap
         {
             try
             {
-                if (System.IO.File.Exists(String.Format(@"{0}\{1}", _temppath, filename)))
-                    System.IO.File.Delete(String.Format(@"{0}\{1}", _temppath, filename));
+                if (System.IO.File.Exists(fullpath))
+                    System.IO.File.Delete(fullpath);
             }
             catch
             {
