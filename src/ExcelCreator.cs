@@ -109,7 +109,7 @@ namespace SpreadsheetLightWrap
         }
 
         /// <summary>
-        /// Deltetes the spreadsheet
+        /// Deletes the spreadsheet
         /// </summary>
         public void Delete()
         {
@@ -194,7 +194,7 @@ namespace SpreadsheetLightWrap
         }
 
         /// <summary>
-        /// Releases memory and deletes file if delteAtDispose is TRUE
+        /// Releases memory and deletes file if deleteAtDispose is TRUE
         /// </summary>
         public void Dispose()
         {
